@@ -1,0 +1,10 @@
+namespace DataGridLowMemoryUse
+{
+    /// <summary>
+    /// Source of the text for RowLongText, read on each access.
+    /// </summary>
+    public interface ILightLongText
+    {
+        string Text { get; }
+    }
+}
