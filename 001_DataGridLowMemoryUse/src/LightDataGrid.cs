@@ -365,7 +365,7 @@ namespace DataGridLowMemoryUse
 
             // The extra pixel leaves room for the closing vertical border line drawn after the
             // last column.
-            Width = Columns.VisibleWidth + _rightPanel.Width + 1;
+            Width = Columns.VisibleColumnsSumWidth + _rightPanel.Width + 1;
         }
 
         /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using DataGridDravonixBigMemoryUse.ColumnDravonix;
+using DataGridLowMemoryUse.ColumnDravonix;
 using DataGridDravonixBigMemoryUse.RowDravonix;
 using static DravonixLibrary.DravonixTools;
 
@@ -218,7 +218,7 @@ namespace DataGridDravonixBigMemoryUse
             SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer, true);
 
             Rows = new DataRows(this);
-            Columns = new DataColumns(this);
+            Columns = new DataColumns();
 
             Controls.Add(_verticalScrollBar);
             _verticalScrollBar.Dock = DockStyle.Right;

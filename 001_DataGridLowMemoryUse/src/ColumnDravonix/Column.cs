@@ -19,6 +19,10 @@ namespace DataGridLowMemoryUse.ColumnDravonix
         private bool _visible = true;
         private int _width = 60;
         public StringAlignment LeftAligment = StringAlignment.Center;
+        /// <summary>
+        /// Number format of float and double cells, for example "0.00".
+        /// </summary>
+        public string CellsFormat;
 
         private void OnChangeVisibleWidth()
         {

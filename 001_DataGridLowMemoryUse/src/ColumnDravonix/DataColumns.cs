@@ -21,7 +21,7 @@ namespace DataGridLowMemoryUse.ColumnDravonix
         /// Sum of visible widths, recomputed only after an add through the indexer, or a width or
         /// visibility change.
         /// </summary>
-        internal int VisibleWidth
+        internal int VisibleColumnsSumWidth
         {
             get
             {
