@@ -604,9 +604,8 @@ namespace DataGridLowMemoryUse
                     List<Column> columns = Columns.GetAllNormalColumns();
                     if(rd != null)
                     {
-                        // Copying starts at the horizontal scroll position, so the column lines
-                        // begin at the first scrolled-to column.
-                        for(int i = _horizontalScroll.Position; i < columns.Count; ++i)
+                        // Every normal column is copied, whatever the horizontal scroll position.
+                        for(int i = 0; i < columns.Count; ++i)
                         {
                             Column column = columns[i];
                             // Record values are stored without the fixed columns, so the column
@@ -805,6 +804,7 @@ namespace DataGridLowMemoryUse
             if (mouseEventArgs.X < fixedColumnSumWidth)
             {
                 ToolTipFree();
+                return;
             }
 
             verticalCell += fixedColumnSumWidth;

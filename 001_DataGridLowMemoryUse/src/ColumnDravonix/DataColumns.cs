@@ -18,8 +18,7 @@ namespace DataGridLowMemoryUse.ColumnDravonix
         internal event EventHandler ChangeVisibleWidght;
 
         /// <summary>
-        /// Sum of visible widths, recomputed only after an add through the indexer, or a width or
-        /// visibility change.
+        /// Sum of visible widths, recomputed only after an add, or a width or visibility change.
         /// </summary>
         internal int VisibleColumnsSumWidth
         {
@@ -102,13 +101,14 @@ namespace DataGridLowMemoryUse.ColumnDravonix
         #region Add
 
         /// <summary>
-        /// Index is the append position. This does not mark the width cache dirty.
+        /// Index is the append position. This marks the width cache dirty.
         /// </summary>
         public void Add(Column newColumn)
         {
             newColumn.ChangeVisibleWidth += NewColumnChangeVisibleWidth;
             newColumn.Index = _list.Count;
             _list.Add(newColumn);
+            _visiblityChange = true;
         }
 
         private void NewColumnChangeVisibleWidth(object sender, EventArgs e)

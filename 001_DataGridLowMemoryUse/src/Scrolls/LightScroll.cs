@@ -148,13 +148,13 @@ namespace DataGridLowMemoryUse.Scrolls
             else if (temp < 0)
             {
                 _upOrDown = -1;
-                _loopTimer_Tick(this, EventArgs.Empty);
+                MoveGripByPos(SmallChange * _upOrDown);
                 _loopTimer.Enabled = true;
             }
             else if (temp > ScaleSize)
             {
                 _upOrDown = 1;
-                _loopTimer_Tick(this, EventArgs.Empty);
+                MoveGripByPos(SmallChange * _upOrDown);
                 _loopTimer.Enabled = true;
             }
             else if (temp < StartPos)
