@@ -51,7 +51,7 @@ namespace DataGridsExample
             var form = new Form { Text = "Data grids", Width = 900, Height = 620 };
             var states = new StateColors();
 
-            var light = new LightDataGrid { Dock = DockStyle.Top, Height = 280 };
+            var light = new LightDataGrid { Dock = DockStyle.Top, Height = 280, ColumnResizingEnable = true };
             light.Columns.Add(new DateColumn("Date", LightDataGrid.DefaultColumnWidth));
             light.Columns.Add(new TimeColumn("Time", LightDataGrid.DefaultColumnWidth));
             light.Columns.Add("No", 40);
