@@ -900,8 +900,7 @@ namespace DataGridDravonixBigMemoryUse
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
-            // Uses the unscaled HeaderHeight, while resizing tests the scaled _headerHeight.
-            if (e.Y < HeaderHeight)
+            if (e.Y < _headerHeight)
                 _mouseWasDownOnHeaders = true;
             SelectRow(e);
             _mouseIsDown = true;
