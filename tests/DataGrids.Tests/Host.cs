@@ -20,6 +20,16 @@ namespace DataGrids.Tests
     {
         private readonly Form _form;
 
+        /// <summary>
+        /// What a grid's handler threw while messages were handled; Pump throws it on.
+        /// </summary>
+        private static Exception _thrown;
+
+        static Host()
+        {
+            Application.ThreadException += (sender, e) => _thrown = e.Exception;
+        }
+
         public Host(Control grid, int width = 500, int height = 300)
         {
             _form = new Form { StartPosition = FormStartPosition.Manual, Location = Point.Empty, FormBorderStyle = FormBorderStyle.None, ClientSize = new Size(width, height) };
@@ -40,6 +50,12 @@ namespace DataGrids.Tests
                 Application.DoEvents();
                 Thread.Sleep(5);
             } while (DateTime.Now < end);
+            if (_thrown != null)
+            {
+                var thrown = _thrown;
+                _thrown = null;
+                throw new InvalidOperationException("A handler threw", thrown);
+            }
         }
 
         /// <summary>

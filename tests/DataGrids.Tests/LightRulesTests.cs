@@ -98,6 +98,12 @@ namespace DataGrids.Tests
                 Assert.Equal(66 * 40 / 133, scroll.Position);
                 Host.Drag(scroll, 7, 17 + 66 + 10, 7, 0);
                 Assert.Equal(0, scroll.Position);
+
+                // Content that fits gives Maximum 0: the arrows and Position keep the grip at 0.
+                scroll.Maximum = 0;
+                Host.Click(scroll, 7, 200 - 8);
+                scroll.Position = 5;
+                Assert.Equal(grip, Host.Draw(scroll).GetPixel(7, 17));
             }
         }
 

@@ -80,7 +80,8 @@ namespace DataGridLowMemoryUse.Scrolls
             var g = e.Graphics;
             // The grip is offset by the left button width, and its length is EndPos minus
             // StartPos.
-            g.FillRectangle(new SolidBrush(GripColor), ButtonLength + StartPos, 0, EndPos - StartPos, Height);
+            using (var gripBrush = new SolidBrush(GripColor))
+                g.FillRectangle(gripBrush, ButtonLength + StartPos, 0, EndPos - StartPos, Height);
             g.DrawImage(_currentLeftBitmap, new Point(0, 0));
             g.DrawImage(_currentRightBitmap, new Point(Width - ButtonLength, 0));
         }

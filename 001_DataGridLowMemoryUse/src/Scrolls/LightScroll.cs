@@ -258,8 +258,8 @@ namespace DataGridLowMemoryUse.Scrolls
                 EndPos = ScaleSize;
             }
             // Pixels map back to a position: with Maximum 100, track 166 and grip 30, StartPos 68
-            // gives 68*100/136 = 50.
-            var temp = StartPos * _maxPosition / (ScaleSize - _gripSize);
+            // gives 68*100/136 = 50. A grip that fills the track stays at position 0.
+            var temp = ScaleSize == _gripSize ? 0 : StartPos * _maxPosition / (ScaleSize - _gripSize);
             if (temp != _position)
             {
                 _position = temp;
@@ -312,8 +312,8 @@ namespace DataGridLowMemoryUse.Scrolls
         private void SetGripByPos()
         {
             var scale = ScaleSize - _gripSize;
-            // Throws DivideByZeroException when Maximum is 0.
-            var temp = _position * scale / _maxPosition;
+            // With Maximum 0 the grip stays at the start of the track.
+            var temp = _maxPosition == 0 ? 0 : _position * scale / _maxPosition;
             StartPos = temp;
             EndPos = temp + _gripSize;
         }

@@ -32,7 +32,8 @@ namespace DataGridLowMemoryUse.Scrolls
             base.OnPaint(e);
             var g = e.Graphics;
             // The grip is offset below the top button.
-            g.FillRectangle(new SolidBrush(GripColor), 0, StartPos + ButtonLength, Width, EndPos - StartPos);
+            using (var gripBrush = new SolidBrush(GripColor))
+                g.FillRectangle(gripBrush, 0, StartPos + ButtonLength, Width, EndPos - StartPos);
             g.DrawImage(_currentTopBitmap, new Point(0, 0));
             g.DrawImage(_currentBottomBitmap, new Point(0, Height - ButtonLength));
         }
