@@ -593,8 +593,8 @@ namespace DataGridLowMemoryUse
             base.OnKeyDown(e);
 
             // Ctrl+C copies the selected record as text: its fixed value, date and time, then
-            // either its long text or one line per column.
-            if (ModifierKeys == Keys.Control && e.KeyCode == Keys.C)
+            // either its long text or one line per column. An empty grid has nothing to copy.
+            if (ModifierKeys == Keys.Control && e.KeyCode == Keys.C && Rows.Count > 0)
             {
                 string buffer = "№" + SelectedRow.FixedValue;
                 buffer += SelectedRow.Record.DateTime.ToString(" dd-MMM-yy HH:mm:ss ");
@@ -989,9 +989,9 @@ namespace DataGridLowMemoryUse
         /// </summary>
         private void GoToSelectedRow()
         {
-            // Returns without scrolling when there are no rows or the selected row lies strictly
-            // between the first shown row and the end of the view measured by the control height.
-            if (Rows.Count == 0 || (Rows.VisibleRows.IndexOf(SelectedRow) > _verticalScroll.Position && Rows.VisibleRows.IndexOf(SelectedRow) < _verticalScroll.Position + Height / _rowHeight)) //Если выделенная строка видна (чтобы не перескакивать)
+            // Returns without scrolling when there are no rows or the selected row is one of the
+            // rows that fit whole in the table field from the first shown row on.
+            if (Rows.Count == 0 || (Rows.VisibleRows.IndexOf(SelectedRow) >= _verticalScroll.Position && Rows.VisibleRows.IndexOf(SelectedRow) < _verticalScroll.Position + _tableField.Height / _rowHeight)) //Если выделенная строка видна (чтобы не перескакивать)
                 return;
             // Иначе прокрутить, чтобы дошло до выделенной строки
             GoToRow(SelectedRow);
@@ -1029,7 +1029,7 @@ namespace DataGridLowMemoryUse
             // over the table.
             OnMouseMove(e);
 
-            if (_mouseIsDownTableField)
+            if (_mouseIsDownTableField && Rows.Count > 0)
             {
                 SelectRow(e);
 
@@ -1242,6 +1242,7 @@ namespace DataGridLowMemoryUse
             }
             // Closing border after the last drawn header cell, at the rectangle's advanced X.
             graphics.DrawLine(_borderCellPen, headerCellRectangle.X, headerCellRectangle.Y, headerCellRectangle.X, headerCellRectangle.Y + headerCellRectangle.Height);
+            stringFormat.Dispose();
         }
 
         /// <summary>
@@ -1321,9 +1322,10 @@ namespace DataGridLowMemoryUse
                 else
                 {
                     // Unselected rows take their background from the record's colour kind; a new
-                    // brush is made per row.
+                    // brush is made per row and released after it. Debug rows are black, so their
+                    // text is white.
                     cellBackBrush = new SolidBrush(GetRealColor(dataRow.Record.BackColor));
-                    cellForeBrush = Brushes.Black;
+                    cellForeBrush = dataRow.Record.BackColor == RecordColor.DEBUG ? Brushes.White : Brushes.Black;
                 }
                 cellRectangle.Height = _rowHeight;
 
@@ -1369,6 +1371,7 @@ namespace DataGridLowMemoryUse
 
                     RectangleIntToFloat(cellRectangle, out cellFRectangle);
                     graphics.DrawString(cellText, this.Font, cellForeBrush, cellFRectangle, sFormat);
+                    sFormat.Dispose();
 
                     cellRectangle.Offset(column.Width, 0);
                 }
@@ -1453,14 +1456,19 @@ namespace DataGridLowMemoryUse
                             }
                             graphics.DrawString(cellValue, cellTextFont, cellTextBrush, cellFRectangle, sFormat);
                         }
+                        sFormat.Dispose();
                         cellRectangle.Offset(column.Width, 0);
                     }
                 }
+
+                if (cellBackBrush != _selectRowBackBrush)
+                    cellBackBrush.Dispose();
 
                 // Moves down one row and back to the left edge for the next row.
                 cellRectangle.Offset(0, _rowHeight);
                 cellRectangle.X = 0;
             }
+            stringFormat.Dispose();
         }
 
         /// <summary>
@@ -1521,8 +1529,10 @@ namespace DataGridLowMemoryUse
         /// </summary>
         private void OnRowClick()
         {
-            // Passes the current selection, which may be unchanged when the click hit no row.
-            RowClick?.Invoke(this, new RowClickArgs(SelectedRow));
+            // Passes the current selection, which may be unchanged when the click hit no row; an
+            // empty grid raises nothing.
+            if (Rows.Count > 0)
+                RowClick?.Invoke(this, new RowClickArgs(SelectedRow));
         }
 
         /// <summary>
@@ -1530,7 +1540,8 @@ namespace DataGridLowMemoryUse
         /// </summary>
         private void OnRowDoubleClick()
         {
-            RowDoubleClick?.Invoke(this, new RowClickArgs(SelectedRow));
+            if (Rows.Count > 0)
+                RowDoubleClick?.Invoke(this, new RowClickArgs(SelectedRow));
         }
 
         #region Methods
@@ -1568,7 +1579,8 @@ namespace DataGridLowMemoryUse
             o = 3;
             cellFRectangle.X += o + 1;
             cellFRectangle.Width -= 2 * o + 1;
-            graphics.FillRectangle(new SolidBrush(color), cellFRectangle);
+            using (var colorBrush = new SolidBrush(color))
+                graphics.FillRectangle(colorBrush, cellFRectangle);
         }
 
         #endregion

@@ -121,6 +121,18 @@ namespace DataGrids.Tests
                 Host.Click(table, 100, 2 * 15 + 7, 2);
                 Assert.Equal(new[] { grid.Rows[2] }, doubleClicked);
             }
+
+            // An empty grid has no row to select or raise.
+            var empty = MakeGrid(0);
+            clicked.Clear();
+            empty.RowClick += (sender, e) => clicked.Add(e.ClickedRow);
+            empty.RowDoubleClick += (sender, e) => clicked.Add(e.ClickedRow);
+            using (new Host(empty))
+            {
+                Host.Drag(empty.Controls[0], 100, 7, 100, 37);
+                Host.Click(empty.Controls[0], 100, 7, 2);
+                Assert.Empty(clicked);
+            }
         }
 
         [Fact]
@@ -190,6 +202,13 @@ namespace DataGrids.Tests
 
                 grid.GoToRow(3);
                 Host.Key(table, "ctrl+c");
+                Assert.Equal("№n3 05-Mar-24 14:05:09 long note", Clipboard.GetText());
+            }
+
+            var empty = MakeGrid(0);
+            using (new Host(empty))
+            {
+                Host.Key(empty.Controls[0], "ctrl+c");
                 Assert.Equal("№n3 05-Mar-24 14:05:09 long note", Clipboard.GetText());
             }
         }
