@@ -361,12 +361,12 @@ namespace DataGridDravonixBigMemoryUse
         /// </summary>
         internal void GoToSelectedRow()
         {
-            if (Rows.Count == 0)
+            if (Rows.Count == 0 || SelectedRow == null)
                 return;
-            // Pixel top of the selected row among visible rows; the view moves only when that top
-            // lies outside the current window.
+            // Pixel top of the selected row among visible rows; the view moves only when the row
+            // does not fit whole between the top of the view and the last fully shown row.
             var y = _rowHeight * Rows.VisibleRows.IndexOf(SelectedRow);
-            if (y > _tablePosition.Y && y < _tablePosition.Y + Height)
+            if (y >= _tablePosition.Y && y <= MaxYVisibleCoordinate)
                 return;
             GoToRow(SelectedRow);
 
@@ -615,6 +615,7 @@ namespace DataGridDravonixBigMemoryUse
                 cellRectangle.Offset(column.Width, 0);
 
             }
+            stringFormat.Dispose();
         }
 
         /// <summary>
@@ -644,7 +645,7 @@ namespace DataGridDravonixBigMemoryUse
                 Brush cellStringColor;
                 if (!row.IsSelect)
                 {
-                    // A new brush is made for each unselected row and never disposed.
+                    // A new brush is made for each unselected row and disposed after it.
                     backColor = row.BackColor == null ? new SolidBrush(BackColor) : new SolidBrush((Color)row.BackColor);
                     cellStringColor = Brushes.Black;
                 }
@@ -728,14 +729,18 @@ namespace DataGridDravonixBigMemoryUse
                         {
                             e.Graphics.DrawString(cellValue, Font, cellStringColor, cellFRectangle, columnSellStringFormat);
                         }
+                        columnSellStringFormat.Dispose();
                     }
                     cellRectangle.Offset(column.Width, 0);
                 }
+                if (!row.IsSelect)
+                    backColor.Dispose();
                 cellRectangle.Offset(0, _rowHeight);
                 // Each row restarts at the scrolled left edge.
                 cellRectangle.X = -_tablePosition.X;
             }
 
+            sellStringFormat.Dispose();
         }
 
         private static void FillColorCell(RectangleF cellFRectangle, Graphics graphics, Color color)
@@ -748,7 +753,8 @@ namespace DataGridDravonixBigMemoryUse
             space = 3;
             cellFRectangle.X += space + 1;
             cellFRectangle.Width -= 2 * space + 1;
-            graphics.FillRectangle(new SolidBrush(color), cellFRectangle);
+            using (var colorBrush = new SolidBrush(color))
+                graphics.FillRectangle(colorBrush, cellFRectangle);
         }
 
         private static void RectangleFloatToInt(ref Rectangle cellRectangle, ref RectangleF cellFRectangle)
@@ -773,9 +779,9 @@ namespace DataGridDravonixBigMemoryUse
 
         private void SetToolTip(MouseEventArgs mouseEventArgs)
         {
-            // Row under the pointer from the scroll offset; with an offset of 40, a header of 35,
-            // rows of 20 and Y = 75, that is row 4.
-            var rowIndex = (_tablePosition.Y + mouseEventArgs.Y - HeaderOffset) / _rowHeight;
+            // Row under the pointer counted from the first drawn row, as DrawRows does; with an
+            // offset of 45, a header of 35, rows of 20 and Y = 75, that is row 3 + 2 = 5.
+            var rowIndex = (int)Math.Ceiling((double)_tablePosition.Y / _rowHeight) + (mouseEventArgs.Y - HeaderOffset) / _rowHeight;
             if (rowIndex >= Rows.VisibleRowsCount || rowIndex < 0)
                 return;
             var width = 0;
@@ -924,14 +930,14 @@ namespace DataGridDravonixBigMemoryUse
         protected override void OnDoubleClick(EventArgs e)
         {
             base.OnDoubleClick(e);
-            if (Rows.VisibleRowsCount > 0)
+            if (Rows.VisibleRowsCount > 0 && SelectedRow != null)
                 OnRowDoubleClick(new RowClickArgs(SelectedRow));
         }
 
         protected override void OnClick(EventArgs e)
         {
             base.OnClick(e);
-            if (Rows.VisibleRowsCount > 0)
+            if (Rows.VisibleRowsCount > 0 && SelectedRow != null)
                 OnRowClick(new RowClickArgs(SelectedRow));
         }
     }

@@ -28,8 +28,11 @@ namespace DataGrids.Tests
             rows[2].IsSelect = true;
             Assert.False(rows[0].IsSelect);
             Assert.Same(rows[2], grid.SelectedRow);
+            rows[3].IsSelect = false;
+            Assert.Same(rows[2], grid.SelectedRow);
             rows[2].IsSelect = false;
-            Assert.Same(rows[0], grid.SelectedRow);
+            Assert.Null(grid.SelectedRow);
+            Assert.DoesNotContain(rows, x => x.IsSelect);
 
             rows[1].Visible = false;
             Assert.Equal(new[] { rows[0], rows[2], rows[3] }, grid.Rows.VisibleRows);

@@ -34,16 +34,17 @@ namespace DataGridDravonixBigMemoryUse.RowDravonix
         internal bool VisiblityChange { get; set; } = true;
 
         /// <summary>
-        /// Index of the selected row among all rows; the first row is selected at start.
+        /// Index of the selected row among all rows, or -1 while none is; the first row is
+        /// selected at start.
         /// </summary>
         internal int SelectedRowIndex { get; set; }
 
         /// <summary>
-        /// Throws on an empty list.
+        /// Null while no row is selected; throws on an empty list.
         /// </summary>
         internal Row SelectedRow
         {
-            get { return _list[SelectedRowIndex]; }
+            get { return SelectedRowIndex < 0 ? null : _list[SelectedRowIndex]; }
             set { SelectedRowIndex = value.Index; }
         }
 

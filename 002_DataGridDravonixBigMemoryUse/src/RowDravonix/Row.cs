@@ -19,8 +19,15 @@ namespace DataGridDravonixBigMemoryUse.RowDravonix
         public bool IsSelect
         {
             get { return DataGrid.Rows.SelectedRowIndex == Index; }
-            // Deselecting sets the selection to index 0, not to no selection.
-            set { DataGrid.Rows.SelectedRowIndex = value ? Index : 0; }
+            // Deselecting the selected row leaves no row selected; deselecting another row does
+            // nothing.
+            set
+            {
+                if (value)
+                    DataGrid.Rows.SelectedRowIndex = Index;
+                else if (IsSelect)
+                    DataGrid.Rows.SelectedRowIndex = -1;
+            }
         }
 
         public bool Visible
