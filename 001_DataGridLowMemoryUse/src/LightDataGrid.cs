@@ -989,9 +989,9 @@ namespace DataGridLowMemoryUse
         /// </summary>
         private void GoToSelectedRow()
         {
-            // Returns without scrolling when there are no rows or the selected row is one of the
-            // rows that fit whole in the table field from the first shown row on.
-            if (Rows.Count == 0 || (Rows.VisibleRows.IndexOf(SelectedRow) >= _verticalScroll.Position && Rows.VisibleRows.IndexOf(SelectedRow) < _verticalScroll.Position + _tableField.Height / _rowHeight)) //Если выделенная строка видна (чтобы не перескакивать)
+            // Returns without scrolling when there are no rows or the selected row lies strictly
+            // between the first shown row and the end of the rows that fit whole in the table field.
+            if (Rows.Count == 0 || (Rows.VisibleRows.IndexOf(SelectedRow) > _verticalScroll.Position && Rows.VisibleRows.IndexOf(SelectedRow) < _verticalScroll.Position + _tableField.Height / _rowHeight)) //Если выделенная строка видна (чтобы не перескакивать)
                 return;
             // Иначе прокрутить, чтобы дошло до выделенной строки
             GoToRow(SelectedRow);
