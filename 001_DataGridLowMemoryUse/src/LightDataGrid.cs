@@ -1579,8 +1579,9 @@ namespace DataGridLowMemoryUse
             o = 3;
             cellFRectangle.X += o + 1;
             cellFRectangle.Width -= 2 * o + 1;
-            using (var colorBrush = new SolidBrush(color))
-                graphics.FillRectangle(colorBrush, cellFRectangle);
+            var colorBrush = new SolidBrush(color);
+            graphics.FillRectangle(colorBrush, cellFRectangle);
+            colorBrush.Dispose();
         }
 
         #endregion

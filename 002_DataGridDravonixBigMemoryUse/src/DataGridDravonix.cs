@@ -753,8 +753,9 @@ namespace DataGridDravonixBigMemoryUse
             space = 3;
             cellFRectangle.X += space + 1;
             cellFRectangle.Width -= 2 * space + 1;
-            using (var colorBrush = new SolidBrush(color))
-                graphics.FillRectangle(colorBrush, cellFRectangle);
+            var colorBrush = new SolidBrush(color);
+            graphics.FillRectangle(colorBrush, cellFRectangle);
+            colorBrush.Dispose();
         }
 
         private static void RectangleFloatToInt(ref Rectangle cellRectangle, ref RectangleF cellFRectangle)

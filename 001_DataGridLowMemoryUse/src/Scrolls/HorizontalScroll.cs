@@ -80,8 +80,9 @@ namespace DataGridLowMemoryUse.Scrolls
             var g = e.Graphics;
             // The grip is offset by the left button width, and its length is EndPos minus
             // StartPos.
-            using (var gripBrush = new SolidBrush(GripColor))
-                g.FillRectangle(gripBrush, ButtonLength + StartPos, 0, EndPos - StartPos, Height);
+            var gripBrush = new SolidBrush(GripColor);
+            g.FillRectangle(gripBrush, ButtonLength + StartPos, 0, EndPos - StartPos, Height);
+            gripBrush.Dispose();
             g.DrawImage(_currentLeftBitmap, new Point(0, 0));
             g.DrawImage(_currentRightBitmap, new Point(Width - ButtonLength, 0));
         }

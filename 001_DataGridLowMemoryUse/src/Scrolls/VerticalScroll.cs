@@ -32,8 +32,9 @@ namespace DataGridLowMemoryUse.Scrolls
             base.OnPaint(e);
             var g = e.Graphics;
             // The grip is offset below the top button.
-            using (var gripBrush = new SolidBrush(GripColor))
-                g.FillRectangle(gripBrush, 0, StartPos + ButtonLength, Width, EndPos - StartPos);
+            var gripBrush = new SolidBrush(GripColor);
+            g.FillRectangle(gripBrush, 0, StartPos + ButtonLength, Width, EndPos - StartPos);
+            gripBrush.Dispose();
             g.DrawImage(_currentTopBitmap, new Point(0, 0));
             g.DrawImage(_currentBottomBitmap, new Point(0, Height - ButtonLength));
         }
