@@ -18,7 +18,7 @@ namespace DataGridLowMemoryUse
         /// <summary>
         /// Декорация для управления положением
         /// </summary>
-        private const int ScrollTickness = 15;
+        private const int ScrollThickness = 15;
 
         /// <summary>
         /// Ширина колонок с датой/временем по-умолчанию
@@ -127,7 +127,7 @@ namespace DataGridLowMemoryUse
 
             // The handlers are attached after the child controls exist, because both handlers
             // recompute scroll settings from the sizes of _tableField and _rightPanel.
-            Columns.ChangeVisibleWidght += Columns_ChangeVisibleWidght;
+            Columns.ChangeVisibleWidth += Columns_ChangeVisibleWidth;
             Rows.VisibilityChange += Rows_VisibilityChange;
         }
 
@@ -476,7 +476,7 @@ namespace DataGridLowMemoryUse
 
             // The corner height matches the horizontal scroll thickness so the bottom edges line
             // up; HorizontalScrollSet sets both to 0 together.
-            _corner.Height = ScrollTickness;
+            _corner.Height = ScrollThickness;
 
             _tableField.Paint += _tableField_Paint;
             _tableField.MouseMove += _tableField_MouseMove;
@@ -517,7 +517,7 @@ namespace DataGridLowMemoryUse
         private void _headerField_MouseUp(object sender, MouseEventArgs e)
         {
             _mouseWasDownOnHeaders = false;
-            // Clearing the column ends the drag and lets Columns_ChangeVisibleWidght reset
+            // Clearing the column ends the drag and lets Columns_ChangeVisibleWidth reset
             // horizontal scrolling again.
             _selectedColumn = null;
             _tableField.Refresh();
@@ -964,7 +964,7 @@ namespace DataGridLowMemoryUse
         /// <summary>
         /// Событие, при котором перераспределились ширины колонок
         /// </summary>
-        private void Columns_ChangeVisibleWidght(object sender, EventArgs e)
+        private void Columns_ChangeVisibleWidth(object sender, EventArgs e)
         {
             // New column widths invalidate the horizontal position, but during a header drag the
             // position is kept so the dragged column stays under the mouse.
@@ -1139,8 +1139,8 @@ namespace DataGridLowMemoryUse
                 return;
             }
 
-            if (_rightPanel.Width != ScrollTickness)
-                _rightPanel.Width = ScrollTickness;
+            if (_rightPanel.Width != ScrollThickness)
+                _rightPanel.Width = ScrollThickness;
 
             // The scroll position is the index of the first shown row, so 100 rows with 20 fitting
             // give Maximum 80.
@@ -1188,10 +1188,10 @@ namespace DataGridLowMemoryUse
                 usedWidth = total;
             }
 
-            if (_horizontalScroll.Height != ScrollTickness)
+            if (_horizontalScroll.Height != ScrollThickness)
             {
-                _horizontalScroll.Height = ScrollTickness;
-                _corner.Height = ScrollTickness;
+                _horizontalScroll.Height = ScrollThickness;
+                _corner.Height = ScrollThickness;
             }
 
             // E.g. 10 columns of which the last 4 fit gives Maximum 6 and LargeChange 4.

@@ -12,10 +12,10 @@ namespace DataGridLowMemoryUse.ColumnDravonix
     {
         public int FixedColumnCount = 3;
         private readonly List<Column> _list = new List<Column>();
-        private bool _visiblityChange = true;
+        private bool _visibilityChange = true;
         private int _visibleColumnsSumWidth;
 
-        internal event EventHandler ChangeVisibleWidght;
+        internal event EventHandler ChangeVisibleWidth;
 
         /// <summary>
         /// Sum of visible widths, recomputed only after an add, or a width or visibility change.
@@ -24,7 +24,7 @@ namespace DataGridLowMemoryUse.ColumnDravonix
         {
             get
             {
-                if (!_visiblityChange)
+                if (!_visibilityChange)
                 {
                     return _visibleColumnsSumWidth;
                 }
@@ -34,7 +34,7 @@ namespace DataGridLowMemoryUse.ColumnDravonix
                 {
                     _visibleColumnsSumWidth += t.Width;
                 }
-                _visiblityChange = false;
+                _visibilityChange = false;
                 return _visibleColumnsSumWidth;
             }
         }
@@ -53,7 +53,7 @@ namespace DataGridLowMemoryUse.ColumnDravonix
                 newItem.ChangeVisibleWidth += NewColumnChangeVisibleWidth;
                 newItem.Index = index;
                 _list[index] = newItem;
-                _visiblityChange = true;
+                _visibilityChange = true;
             }
         }
 
@@ -108,13 +108,13 @@ namespace DataGridLowMemoryUse.ColumnDravonix
             newColumn.ChangeVisibleWidth += NewColumnChangeVisibleWidth;
             newColumn.Index = _list.Count;
             _list.Add(newColumn);
-            _visiblityChange = true;
+            _visibilityChange = true;
         }
 
         private void NewColumnChangeVisibleWidth(object sender, EventArgs e)
         {
-            _visiblityChange = true;
-            OnChangeVisibleWidght();
+            _visibilityChange = true;
+            OnChangeVisibleWidth();
         }
 
         public void Add(string name)
@@ -195,9 +195,9 @@ namespace DataGridLowMemoryUse.ColumnDravonix
         }
         #endregion
 
-        protected virtual void OnChangeVisibleWidght()
+        protected virtual void OnChangeVisibleWidth()
         {
-            ChangeVisibleWidght?.Invoke(this, EventArgs.Empty);
+            ChangeVisibleWidth?.Invoke(this, EventArgs.Empty);
         }
     }
 }

@@ -11,7 +11,7 @@ namespace DataGridLowMemoryUse.RowDravonix
     /// </summary>
     public class DataRows : IEnumerable<Row>
     {
-        private bool _visiblityChange = true;
+        private bool _visibilityChange = true;
         private readonly List<Row> _list = new List<Row>();
         private readonly List<Row> _visibleRows = new List<Row>();
         private int _selectedRowIndex;
@@ -48,7 +48,7 @@ namespace DataGridLowMemoryUse.RowDravonix
         {
             get
             {
-                if (!_visiblityChange)
+                if (!_visibilityChange)
                 {
                     return _visibleRows;
                 }
@@ -87,7 +87,7 @@ namespace DataGridLowMemoryUse.RowDravonix
                     // updates _selectedRowIndex.
                     _list[n].IsSelect = true;
                 }
-                _visiblityChange = false;
+                _visibilityChange = false;
                 // Raised only after a real rebuild, not when the cached list is returned.
                 OnVisibilityChange();
                 return _visibleRows;
@@ -130,7 +130,7 @@ namespace DataGridLowMemoryUse.RowDravonix
             {
                 newRow.IsSelect = true;
             }
-            _visiblityChange = true;
+            _visibilityChange = true;
         }
 
         private void NewRow_RowSelect(object sender, EventArgs e)
@@ -147,7 +147,7 @@ namespace DataGridLowMemoryUse.RowDravonix
 
         private void NewRow_VisibleChange(object sender, EventArgs e)
         {
-            _visiblityChange = true;
+            _visibilityChange = true;
         }
 
         public void Clear()
@@ -155,7 +155,7 @@ namespace DataGridLowMemoryUse.RowDravonix
             // Rows removed here keep their event subscriptions to this collection.
             _list.Clear();
             _selectedRowIndex = 0;
-            _visiblityChange = true;
+            _visibilityChange = true;
         }
         #endregion
 

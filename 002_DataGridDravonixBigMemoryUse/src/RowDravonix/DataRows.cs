@@ -31,7 +31,7 @@ namespace DataGridDravonixBigMemoryUse.RowDravonix
         /// Set when a row is added or a row's visibility changes; the next read of VisibleRows
         /// rebuilds them.
         /// </summary>
-        internal bool VisiblityChange { get; set; } = true;
+        internal bool VisibilityChange { get; set; } = true;
 
         /// <summary>
         /// Index of the selected row among all rows, or -1 while none is; the first row is
@@ -68,19 +68,19 @@ namespace DataGridDravonixBigMemoryUse.RowDravonix
         }
 
         /// <summary>
-        /// Rebuilt only when VisiblityChange is set. Otherwise the cached list is returned.
+        /// Rebuilt only when VisibilityChange is set. Otherwise the cached list is returned.
         /// </summary>
         internal List<Row> VisibleRows
         {
             get
             {
-                if (!VisiblityChange)
+                if (!VisibilityChange)
                 {
                     return _visibleRows;
                 }
                 _visibleRows.Clear();
                 _visibleRows.AddRange(_list.FindAll(x => x.Visible));
-                VisiblityChange = false;
+                VisibilityChange = false;
                 // The grid's scroll settings follow the new visible rows, and a hidden selection
                 // moves to a visible row.
                 _dataGrid.ScrollOptionSet();
@@ -97,7 +97,7 @@ namespace DataGridDravonixBigMemoryUse.RowDravonix
             newRow.DataGrid = _dataGrid;
             newRow.Index = _list.Count;
             _list.Add(newRow);
-            VisiblityChange = true;
+            VisibilityChange = true;
         }
     }
 }

@@ -39,7 +39,7 @@ namespace DataGridDravonixBigMemoryUse.RowDravonix
                     return;
                 _visible = value;
                 // Flags the rows collection so visible-row data is rebuilt when next read.
-                DataGrid.Rows.VisiblityChange = true;
+                DataGrid.Rows.VisibilityChange = true;
             }
         }
 
