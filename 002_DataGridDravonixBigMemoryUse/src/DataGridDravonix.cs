@@ -625,7 +625,7 @@ namespace DataGridDravonixBigMemoryUse
         {
             var cellRectangle = new Rectangle(-_tablePosition.X, HeaderOffset, 0, 0);
             var cellFRectangle = new RectangleF();
-            var sellStringFormat = new StringFormat
+            var cellStringFormat = new StringFormat
             {
                 Alignment = StringAlignment.Near,
                 LineAlignment = StringAlignment.Center
@@ -641,18 +641,18 @@ namespace DataGridDravonixBigMemoryUse
                 var row = visibleRows[rowIndex];
                 if (Height + _tablePosition.Y < (rowIndex) * _rowHeight)
                     break;
-                Brush backColor;
-                Brush cellStringColor;
+                Brush cellBackBrush;
+                Brush cellForeBrush;
                 if (!row.IsSelect)
                 {
                     // A new brush is made for each unselected row and disposed after it.
-                    backColor = row.BackColor == null ? new SolidBrush(BackColor) : new SolidBrush((Color)row.BackColor);
-                    cellStringColor = Brushes.Black;
+                    cellBackBrush = row.BackColor == null ? new SolidBrush(BackColor) : new SolidBrush((Color)row.BackColor);
+                    cellForeBrush = Brushes.Black;
                 }
                 else
                 {
-                    backColor = _selectRowBackBrush;
-                    cellStringColor = _selectRowForeBrush;
+                    cellBackBrush = _selectRowBackBrush;
+                    cellForeBrush = _selectRowForeBrush;
                 }
                 cellRectangle.Height = _rowHeight;
                 foreach (var column in Columns.Cast<Column>().Where(column => column.Visible))
@@ -668,19 +668,19 @@ namespace DataGridDravonixBigMemoryUse
                         if (row is RowLongText && CountNormalCells <= column.Index)
                         {
                             var rowLongText = (RowLongText)row;
-                            var fontColor = new SolidBrush(rowLongText.FontColor);
+                            var fontBrush = new SolidBrush(rowLongText.FontColor);
                             // Once scrolled past the normal cells, the note starts at the left
                             // edge so it stays readable.
                             if (_tablePosition.X > Rows.NormalCellsSumWidth)
                                 cellRectangle.X = 0;
                             cellRectangle.Width = Columns.VisibleColumnsSumWidth - cellRectangle.X;
-                            RectangleFloatToInt(ref cellRectangle, ref cellFRectangle);
+                            RectangleIntToFloat(ref cellRectangle, ref cellFRectangle);
                             cellFRectangle.X += 5;
-                            e.Graphics.FillRectangle(backColor, cellRectangle);
+                            e.Graphics.FillRectangle(cellBackBrush, cellRectangle);
                             // A fixed wide layout box lets the note run on without wrapping; the
                             // control clips it.
                             cellFRectangle.Width = 3100;
-                            e.Graphics.DrawString(rowLongText.LongText, Font, fontColor, cellFRectangle, sellStringFormat);
+                            e.Graphics.DrawString(rowLongText.LongText, Font, fontBrush, cellFRectangle, cellStringFormat);
                             e.Graphics.DrawLine(_borderCellPen, cellRectangle.X, cellRectangle.Y, cellRectangle.X, cellRectangle.Y + cellRectangle.Height);
                             e.Graphics.DrawLine(_borderCellPen, 0, cellRectangle.Y, Columns.VisibleColumnsSumWidth, cellRectangle.Y);
                             e.Graphics.DrawLine(_borderCellPen, 0, cellRectangle.Y + cellRectangle.Height, Columns.VisibleColumnsSumWidth, cellRectangle.Y + cellRectangle.Height);
@@ -689,17 +689,17 @@ namespace DataGridDravonixBigMemoryUse
                             // column edge, so it does not cut through the note.
                             if (cellRectangle.X + textWidth < Columns.VisibleColumnsSumWidth)
                                 e.Graphics.DrawLine(_borderCellPen, Columns.VisibleColumnsSumWidth, cellRectangle.Y, Columns.VisibleColumnsSumWidth, cellRectangle.Y + cellRectangle.Height);
-                            fontColor.Dispose();
+                            fontBrush.Dispose();
                             break;
                         }
-                        e.Graphics.FillRectangle(backColor, cellRectangle);
+                        e.Graphics.FillRectangle(cellBackBrush, cellRectangle);
                         e.Graphics.DrawRectangle(_borderCellPen, cellRectangle);
                         // A cell partly scrolled off the left has its border drawn at x = 0
                         // instead.
                         if (cellRectangle.X < 0)
                             e.Graphics.DrawLine(_borderCellPen, 0, cellRectangle.Y, 0, cellRectangle.Y + cellRectangle.Height);
 
-                        RectangleFloatToInt(ref cellRectangle, ref cellFRectangle);
+                        RectangleIntToFloat(ref cellRectangle, ref cellFRectangle);
                         var cellValueObj = row.Cells[column.Index];
                         string cellValue;
                         // An empty cell is shown as "0".
@@ -712,7 +712,7 @@ namespace DataGridDravonixBigMemoryUse
                         else
                             cellValue = cellValueObj.ToString();
 
-                        var columnSellStringFormat = new StringFormat
+                        var columnCellStringFormat = new StringFormat
                         {
                             Alignment = column.LeftAligment,
                             LineAlignment = StringAlignment.Center
@@ -727,20 +727,20 @@ namespace DataGridDravonixBigMemoryUse
                         }
                         else
                         {
-                            e.Graphics.DrawString(cellValue, Font, cellStringColor, cellFRectangle, columnSellStringFormat);
+                            e.Graphics.DrawString(cellValue, Font, cellForeBrush, cellFRectangle, columnCellStringFormat);
                         }
-                        columnSellStringFormat.Dispose();
+                        columnCellStringFormat.Dispose();
                     }
                     cellRectangle.Offset(column.Width, 0);
                 }
                 if (!row.IsSelect)
-                    backColor.Dispose();
+                    cellBackBrush.Dispose();
                 cellRectangle.Offset(0, _rowHeight);
                 // Each row restarts at the scrolled left edge.
                 cellRectangle.X = -_tablePosition.X;
             }
 
-            sellStringFormat.Dispose();
+            cellStringFormat.Dispose();
         }
 
         private static void FillColorCell(RectangleF cellFRectangle, Graphics graphics, Color color)
@@ -758,7 +758,7 @@ namespace DataGridDravonixBigMemoryUse
             colorBrush.Dispose();
         }
 
-        private static void RectangleFloatToInt(ref Rectangle cellRectangle, ref RectangleF cellFRectangle)
+        private static void RectangleIntToFloat(ref Rectangle cellRectangle, ref RectangleF cellFRectangle)
         {
             cellFRectangle.X = cellRectangle.X;
             cellFRectangle.Y = cellRectangle.Y;
