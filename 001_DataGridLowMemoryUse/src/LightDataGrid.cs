@@ -1570,15 +1570,15 @@ namespace DataGridLowMemoryUse
         {
             // Vertical inset: the top moves down 6 px and the height shrinks by 11 px, so a 15 px
             // row leaves a 4 px high swatch.
-            var o = 5;
-            cellFRectangle.Y += o + 1;
-            cellFRectangle.Height -= 2 * o + 1;
+            var space = 5;
+            cellFRectangle.Y += space + 1;
+            cellFRectangle.Height -= 2 * space + 1;
 
             // Horizontal inset: the left moves 4 px and the width shrinks by 7 px, so a 70 px
             // column leaves 63 px.
-            o = 3;
-            cellFRectangle.X += o + 1;
-            cellFRectangle.Width -= 2 * o + 1;
+            space = 3;
+            cellFRectangle.X += space + 1;
+            cellFRectangle.Width -= 2 * space + 1;
             var colorBrush = new SolidBrush(color);
             graphics.FillRectangle(colorBrush, cellFRectangle);
             colorBrush.Dispose();

@@ -53,18 +53,18 @@ namespace DataGridLowMemoryUse.RowDravonix
                     return _visibleRows;
                 }
                 _visibleRows.Clear();
-                var temps = _list.FindAll(x => x.Visible);
+                var visibleRows = _list.FindAll(x => x.Visible);
                 // With no visible rows the cache is left empty and the flag stays set, so the next
                 // read rebuilds it again.
-                if (temps.Count == 0)
+                if (visibleRows.Count == 0)
                 {
-                    return temps;
+                    return visibleRows;
                 }
-                _visibleRows.AddRange(temps);
+                _visibleRows.AddRange(visibleRows);
                 // If the selected row was hidden, selection moves to the nearest visible row
                 // before it, else to the nearest after it. If none is found, the same index is
                 // reselected.
-                if (!temps.Any(x => x.IsSelect))
+                if (!visibleRows.Any(x => x.IsSelect))
                 {
                     var n = _selectedRowIndex - 1;
                     while (n > -1 && !_list[n].Visible)
@@ -135,13 +135,13 @@ namespace DataGridLowMemoryUse.RowDravonix
 
         private void NewRow_RowSelect(object sender, EventArgs e)
         {
-            var temp = sender as Row;
+            var selectedRow = sender as Row;
             // Clears the previous row first. Because IsSelect has not yet been stored on the
             // sender, the sender's own flag is left untouched.
             _list[_selectedRowIndex].IsSelect = false;
-            if (temp != null)
+            if (selectedRow != null)
             {
-                _selectedRowIndex = temp.Index;
+                _selectedRowIndex = selectedRow.Index;
             }
         }
 

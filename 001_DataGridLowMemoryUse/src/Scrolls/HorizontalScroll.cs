@@ -35,7 +35,7 @@ namespace DataGridLowMemoryUse.Scrolls
         /// Makes the coordinate relative to the track start, so the left button gives negative
         /// values.
         /// </summary>
-        protected override int GetImportantMouseCoordinate(MouseEventArgs e)
+        protected override int GetTrackMouseCoordinate(MouseEventArgs e)
         {
             return e.X - ButtonLength;
         }

@@ -47,7 +47,7 @@ namespace DataGridLowMemoryUse.Scrolls
         protected abstract int ScaleSize { get; }
         public Color GripColor { get; private set; } = ColorTranslator.FromHtml("#CDCDCD");
 
-        protected abstract int GetImportantMouseCoordinate(MouseEventArgs e);
+        protected abstract int GetTrackMouseCoordinate(MouseEventArgs e);
 
         protected abstract void StartButtonHover();
 
@@ -137,55 +137,55 @@ namespace DataGridLowMemoryUse.Scrolls
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
-            var temp = GetImportantMouseCoordinate(e);
+            var coordinate = GetTrackMouseCoordinate(e);
             // Test order matters: a grip press starts a drag, a button press starts auto-repeat,
             // and a track press pages by LargeChange.
-            if (temp > StartPos && temp < EndPos)
+            if (coordinate > StartPos && coordinate < EndPos)
             {
                 _capture = true;
                 SetNewGripColor(_captureGripColor);
             }
-            else if (temp < 0)
+            else if (coordinate < 0)
             {
                 _upOrDown = -1;
                 MoveGripByPos(SmallChange * _upOrDown);
                 _loopTimer.Enabled = true;
             }
-            else if (temp > ScaleSize)
+            else if (coordinate > ScaleSize)
             {
                 _upOrDown = 1;
                 MoveGripByPos(SmallChange * _upOrDown);
                 _loopTimer.Enabled = true;
             }
-            else if (temp < StartPos)
+            else if (coordinate < StartPos)
             {
                 MoveGripByPos(-LargeChange);
             }
-            else if (temp > EndPos)
+            else if (coordinate > EndPos)
             {
                 MoveGripByPos(LargeChange);
             }
-            _lastMouseDownPos = temp;
+            _lastMouseDownPos = coordinate;
         }
 
         protected override void OnMouseMove(MouseEventArgs e)
         {
             base.OnMouseMove(e);
 
-            int temp = GetImportantMouseCoordinate(e);
+            int coordinate = GetTrackMouseCoordinate(e);
             if (!_capture)
             {
-                if (temp > StartPos && temp < EndPos)
+                if (coordinate > StartPos && coordinate < EndPos)
                 {
                     SetNewGripColor(_hoverGripColor);
                     ButtonsUnhover();
                 }
-                else if (temp < 0)
+                else if (coordinate < 0)
                 {
                     StartButtonHover();
                     SetNewGripColor(_normalGripColor);
                 }
-                else if (temp > ScaleSize)
+                else if (coordinate > ScaleSize)
                 {
                     EndButtonHover();
                     SetNewGripColor(_normalGripColor);
@@ -199,8 +199,8 @@ namespace DataGridLowMemoryUse.Scrolls
             else
             {
                 // During a drag, the grip moves by the pixel delta since the last event.
-                MoveGripByPix(temp - _lastMouseDownPos);
-                _lastMouseDownPos = temp;
+                MoveGripByPix(coordinate - _lastMouseDownPos);
+                _lastMouseDownPos = coordinate;
             }
         }
 
@@ -259,10 +259,10 @@ namespace DataGridLowMemoryUse.Scrolls
             }
             // Pixels map back to a position: with Maximum 100, track 166 and grip 30, StartPos 68
             // gives 68*100/136 = 50. A grip that fills the track stays at position 0.
-            var temp = ScaleSize == _gripSize ? 0 : StartPos * _maxPosition / (ScaleSize - _gripSize);
-            if (temp != _position)
+            var newPosition = ScaleSize == _gripSize ? 0 : StartPos * _maxPosition / (ScaleSize - _gripSize);
+            if (newPosition != _position)
             {
-                _position = temp;
+                _position = newPosition;
                 OnChangePos();
             }
             Refresh();
@@ -313,9 +313,9 @@ namespace DataGridLowMemoryUse.Scrolls
         {
             var scale = ScaleSize - _gripSize;
             // With Maximum 0 the grip stays at the start of the track.
-            var temp = _maxPosition == 0 ? 0 : _position * scale / _maxPosition;
-            StartPos = temp;
-            EndPos = temp + _gripSize;
+            var start = _maxPosition == 0 ? 0 : _position * scale / _maxPosition;
+            StartPos = start;
+            EndPos = start + _gripSize;
         }
 
         private void OnChangePos()

@@ -39,7 +39,7 @@ namespace DataGridLowMemoryUse.Scrolls
             g.DrawImage(_currentBottomBitmap, new Point(0, Height - ButtonLength));
         }
 
-        protected override int GetImportantMouseCoordinate(MouseEventArgs e)
+        protected override int GetTrackMouseCoordinate(MouseEventArgs e)
         {
             // Relative to the track start, so the top button gives negative values.
             return e.Y - ButtonLength;
