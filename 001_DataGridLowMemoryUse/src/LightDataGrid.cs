@@ -121,9 +121,7 @@ namespace DataGridLowMemoryUse
 
             // Assigning Font here differs from the inherited default font, so OnFontChanged runs
             // and builds _signalFont; signal cells are drawn with _signalFont.
-            Font font = new Font("Segoe UI Semibold", 9f);
-
-            this.Font = font;
+            Font = new Font("Segoe UI Semibold", 9f);
 
             // The handlers are attached after the child controls exist, because both handlers
             // recompute scroll settings from the sizes of _tableField and _rightPanel.
@@ -330,7 +328,7 @@ namespace DataGridLowMemoryUse
         /// <summary>
         /// Колонка, которая должна меняться при изменении и перемещении курсора
         /// </summary>
-        private ColumnDravonix.Column _selectedColumn;
+        private Column _selectedColumn;
 
         /// <summary>
         /// Возможность изменения ширины колонок перетаскиванием
@@ -403,12 +401,10 @@ namespace DataGridLowMemoryUse
             // below.
             if (selectedRow.Visible == false)
             {
-                var tempSelect = rowsVisible[0];
+                selected = rowsVisible[0];
 
                 for (int idx = 0; idx < rowsVisible.Count && rowsVisible[idx].Index < selectedRow.Index; idx++)
-                    tempSelect = rowsVisible[idx];
-
-                selected = tempSelect;
+                    selected = rowsVisible[idx];
 
             }
             else
@@ -758,7 +754,7 @@ namespace DataGridLowMemoryUse
             var moveDirection = e.X - _startMouseDownX;
             // A column is never made 15 px or narrower; reaching that limit ends the drag until
             // the next mouse down.
-            if (_selectedColumn.Width + moveDirection > 15)
+            if (_selectedColumn.Width + moveDirection > Column.MinimalWidth)
                 _selectedColumn.Width += moveDirection;
             else
             {
@@ -788,7 +784,7 @@ namespace DataGridLowMemoryUse
         {
             // Maps the mouse Y to an index into the visible rows, counting from the first row
             // shown.
-            var rowIndex = +_verticalScroll.Position + mouseEventArgs.Y / _rowHeight;
+            var rowIndex = _verticalScroll.Position + mouseEventArgs.Y / _rowHeight;
 
             if (rowIndex >= Rows.VisibleRows.Count || rowIndex < 0)
                 return;
@@ -1059,9 +1055,7 @@ namespace DataGridLowMemoryUse
                 _needToUpdateScroll = false;
             }
 
-            var graphics = e.Graphics;
-
-            DrawRows(graphics);
+            DrawRows(e.Graphics);
         }
 
         /// <summary>
@@ -1174,7 +1168,6 @@ namespace DataGridLowMemoryUse
                 return;
             }
 
-            usedWidth = 0;
             // Counts how many columns from the end of the list fit fully in the field width; index
             // 0 is never counted.
             for (var idx = findingColumns.Count - 1; idx > 0; idx--)
@@ -1195,8 +1188,7 @@ namespace DataGridLowMemoryUse
             }
 
             // E.g. 10 columns of which the last 4 fit gives Maximum 6 and LargeChange 4.
-            var maximum = findingColumns.Count - overhead;
-            _horizontalScroll.Maximum = maximum;
+            _horizontalScroll.Maximum = findingColumns.Count - overhead;
             _horizontalScroll.LargeChange = overhead;
         }
 
@@ -1257,10 +1249,9 @@ namespace DataGridLowMemoryUse
         {
             headerCellRectangle.Width = column.Width;
             graphics.FillRectangle(_headerBrush, headerCellRectangle);
-            var ortLinePen = _borderHeaderCellPen;
 
             // White separator on the left side of each header cell.
-            graphics.DrawLine(ortLinePen, headerCellRectangle.X, headerCellRectangle.Y, headerCellRectangle.X, headerCellRectangle.Y + headerCellRectangle.Height);
+            graphics.DrawLine(_borderHeaderCellPen, headerCellRectangle.X, headerCellRectangle.Y, headerCellRectangle.X, headerCellRectangle.Y + headerCellRectangle.Height);
 
             RectangleF tmpFloatRect = new RectangleF()
             {

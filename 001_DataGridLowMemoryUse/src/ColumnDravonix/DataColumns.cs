@@ -49,10 +49,9 @@ namespace DataGridLowMemoryUse.ColumnDravonix
             {
                 // Replacing a column leaves the old column subscribed, and its later changes still
                 // invalidate the cache.
-                var newItem = value;
-                newItem.ChangeVisibleWidth += NewColumnChangeVisibleWidth;
-                newItem.Index = index;
-                _list[index] = newItem;
+                value.ChangeVisibleWidth += NewColumnChangeVisibleWidth;
+                value.Index = index;
+                _list[index] = value;
                 _visibilityChange = true;
             }
         }
@@ -121,27 +120,25 @@ namespace DataGridLowMemoryUse.ColumnDravonix
         {
             // The Width setter runs before the column is subscribed, so that change does not reach
             // this collection.
-            var temp = new Column
+            Add(new Column
             {
                 Width = 70,
                 Name = name
-            };
-            Add(temp);
+            });
         }
 
         public void Add(string name, int width)
         {
-            var temp = new Column
+            Add(new Column
             {
                 Width = width,
                 Name = name
-            };
-            Add(temp);
+            });
         }
         #endregion
         public IEnumerator<Column> GetEnumerator()
         {
-            return new Enumerator(_list); ;
+            return new Enumerator(_list);
         }
 
         IEnumerator IEnumerable.GetEnumerator()

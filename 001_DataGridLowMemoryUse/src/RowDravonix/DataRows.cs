@@ -161,7 +161,7 @@ namespace DataGridLowMemoryUse.RowDravonix
 
         public IEnumerator<Row> GetEnumerator()
         {
-            return new Enumerator(_list); ;
+            return new Enumerator(_list);
         }
 
         IEnumerator IEnumerable.GetEnumerator()

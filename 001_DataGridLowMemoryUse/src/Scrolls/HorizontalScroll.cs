@@ -28,7 +28,7 @@ namespace DataGridLowMemoryUse.Scrolls
         /// </summary>
         protected override int ScaleSize
         {
-            get { return Width - 34; }
+            get { return Width - 2 * ButtonLength; }
         }
 
         /// <summary>

@@ -24,7 +24,7 @@ namespace DataGridLowMemoryUse.Scrolls
         protected override int ScaleSize
         {
             // Height minus the two 17-pixel buttons.
-            get { return Height - 34; }
+            get { return Height - 2 * ButtonLength; }
         }
 
         protected override void OnPaint(PaintEventArgs e)
