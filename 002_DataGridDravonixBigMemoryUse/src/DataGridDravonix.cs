@@ -64,7 +64,7 @@ namespace DataGridDravonixBigMemoryUse
         public int HeaderHeight
         {
             get { return (int)(_headerHeight / ScaleKoef); }
-            set { _headerHeight = DravonixLibrary.DravonixTools.GetScaledSize(value); }
+            set { _headerHeight = GetScaledSize(value); }
         }
 
         /// <summary>
@@ -209,8 +209,7 @@ namespace DataGridDravonixBigMemoryUse
 
         public DataGridBigMemoryUse()
         {
-            var font = new Font("Segoe UI Semibold", 9);
-            Font = font;
+            Font = new Font("Segoe UI Semibold", 9);
             HeaderVisible = true;
             _headerHeight = 35;
             ColumnResizingEnable = true;
@@ -253,12 +252,11 @@ namespace DataGridDravonixBigMemoryUse
                 firstVisibleRow = selectedRow;
             else
             {
-                Row tempFirstVisibleRow = visibleRows[0];
+                firstVisibleRow = visibleRows[0];
                 for (int i = 0; i < visibleRows.Count && visibleRows[i].Index < selectedRow.Index; i++)
                 {
-                    tempFirstVisibleRow = visibleRows[i];
+                    firstVisibleRow = visibleRows[i];
                 }
-                firstVisibleRow = tempFirstVisibleRow;
             }
             firstVisibleRow.IsSelect = true;
             if (!VerticalScrollingIsNeeded)
@@ -274,7 +272,7 @@ namespace DataGridDravonixBigMemoryUse
             if (resPosition < _verticalScrollBar.Minimum)
                 resPosition = _verticalScrollBar.Minimum;
             else if (resPosition > _verticalScrollBar.Maximum - _verticalScrollBar.LargeChange)
-                resPosition = (_verticalScrollBar.Maximum - _verticalScrollBar.LargeChange);
+                resPosition = _verticalScrollBar.Maximum - _verticalScrollBar.LargeChange;
 
             if (resPosition < 0)
                 resPosition = 0;
@@ -401,12 +399,12 @@ namespace DataGridDravonixBigMemoryUse
             {
                 // Positive delta means up or back: Page Up, Up and Right give 1, the others give
                 // -1.
-                case Keys.Prior:
+                case Keys.PageUp:
                 case Keys.Up:
                 case Keys.Right:
                     delta = 1;
                     break;
-                case Keys.Next:
+                case Keys.PageDown:
                 case Keys.Left:
                 case Keys.Down:
                     delta = -1;
@@ -430,8 +428,8 @@ namespace DataGridDravonixBigMemoryUse
                     // Negated so that Right scrolls the table to the right, Left to the left.
                     TryHorizontalMoveTable(-realDelta);
                     break;
-                case Keys.Prior:
-                case Keys.Next:
+                case Keys.PageUp:
+                case Keys.PageDown:
                     realDelta = _verticalScrollBar.LargeChange * delta;
                     TryVerticalMoveTable(realDelta);
                     break;
@@ -639,14 +637,14 @@ namespace DataGridDravonixBigMemoryUse
             for (var rowIndex = (int)Math.Ceiling((double)_tablePosition.Y / _rowHeight); rowIndex < visibleRows.Count; rowIndex++)
             {
                 var row = visibleRows[rowIndex];
-                if (Height + _tablePosition.Y < (rowIndex) * _rowHeight)
+                if (Height + _tablePosition.Y < rowIndex * _rowHeight)
                     break;
                 Brush cellBackBrush;
                 Brush cellForeBrush;
                 if (!row.IsSelect)
                 {
                     // A new brush is made for each unselected row and disposed after it.
-                    cellBackBrush = row.BackColor == null ? new SolidBrush(BackColor) : new SolidBrush((Color)row.BackColor);
+                    cellBackBrush = new SolidBrush(row.BackColor ?? BackColor);
                     cellForeBrush = Brushes.Black;
                 }
                 else
@@ -655,7 +653,7 @@ namespace DataGridDravonixBigMemoryUse
                     cellForeBrush = _selectRowForeBrush;
                 }
                 cellRectangle.Height = _rowHeight;
-                foreach (var column in Columns.Cast<Column>().Where(column => column.Visible))
+                foreach (var column in Columns.Where(column => column.Visible))
                 {
                     cellRectangle.Width = column.Width;
                     // Columns wholly outside the control are skipped but still advance the x
@@ -665,9 +663,8 @@ namespace DataGridDravonixBigMemoryUse
 
                         // From the first long-text column onward the row draws one merged cell to
                         // the right edge of the columns and stops handling the row's cells.
-                        if (row is RowLongText && CountNormalCells <= column.Index)
+                        if (row is RowLongText rowLongText && CountNormalCells <= column.Index)
                         {
-                            var rowLongText = (RowLongText)row;
                             var fontBrush = new SolidBrush(rowLongText.FontColor);
                             // Once scrolled past the normal cells, the note starts at the left
                             // edge so it stays readable.
@@ -705,10 +702,10 @@ namespace DataGridDravonixBigMemoryUse
                         // An empty cell is shown as "0".
                         if (cellValueObj == null)
                             cellValue = "0";
-                        else if (cellValueObj is float)
-                            cellValue = ((float)cellValueObj).ToString(column.CellsFormat);
-                        else if (cellValueObj is double)
-                            cellValue = ((double)cellValueObj).ToString(column.CellsFormat);
+                        else if (cellValueObj is float floatValue)
+                            cellValue = floatValue.ToString(column.CellsFormat);
+                        else if (cellValueObj is double doubleValue)
+                            cellValue = doubleValue.ToString(column.CellsFormat);
                         else
                             cellValue = cellValueObj.ToString();
 
@@ -836,7 +833,7 @@ namespace DataGridDravonixBigMemoryUse
             for (int index = 0; index < visibleRows.Count; index++)
             {
                 var row = visibleRows[index];
-                if (Height + _tablePosition.Y < (index) * _rowHeight)
+                if (Height + _tablePosition.Y < index * _rowHeight)
                     break;
                 // Counts only rows at or below the scroll offset, so the first hit rectangle lines
                 // up with the first drawn row.
@@ -888,7 +885,7 @@ namespace DataGridDravonixBigMemoryUse
             {
                 var deltaMove = e.X - _startMouseDownX;
                 // Columns never shrink to 15 pixels or less; reaching that limit ends the drag.
-                if (_selectedColumn.Width + deltaMove > 15)
+                if (_selectedColumn.Width + deltaMove > Column.MinimalWidth)
                     _selectedColumn.Width += deltaMove;
                 else
                 {
