@@ -1253,15 +1253,7 @@ namespace DataGridLowMemoryUse
             // White separator on the left side of each header cell.
             graphics.DrawLine(_borderHeaderCellPen, headerCellRectangle.X, headerCellRectangle.Y, headerCellRectangle.X, headerCellRectangle.Y + headerCellRectangle.Height);
 
-            RectangleF tmpFloatRect = new RectangleF()
-            {
-                X = headerCellRectangle.X,
-                Y = headerCellRectangle.Y,
-                Width = headerCellRectangle.Width,
-                Height = headerCellRectangle.Height
-            };
-
-            graphics.DrawString(column.Name, HeaderFont, Brushes.White, tmpFloatRect, format);
+            graphics.DrawString(column.Name, HeaderFont, Brushes.White, headerCellRectangle, format);
 
             // Advances the shared rectangle so the next cell starts at this cell's right edge.
             headerCellRectangle.Offset(column.Width, 0);
